@@ -1,6 +1,5 @@
 #region Using Directives
 
-using AdmixtureStudio;
 using System;
 using System.IO;
 using System.Text;
@@ -12,10 +11,8 @@ using System.Threading.Tasks;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Newtonsoft.Json;
-using DnaGenics.Genome.Entities;
 using System.Web.Script.Serialization;
 using Newtonsoft.Json.Linq;
-using AdmixtureStudio.Api;
 using System.Net.Http.Headers;
 using Microsoft.CSharp.RuntimeBinder;
 using App.Strings;
