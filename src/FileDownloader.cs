@@ -12,7 +12,7 @@ namespace App.Inventory
         /// Copies the body of url into destination and reports the percentage of the
         /// Content-Length done; a non-success status throws HttpRequestException.
         /// </summary>
-        public static async Task DownloadAsync(HttpClient client, string url, Stream destination, IProgress<float> progress = null, CancellationToken cancellationToken = default)
+        public static async Task DownloadAsync(HttpClient client, string url, Stream destination, IProgress<float> progress, CancellationToken cancellationToken)
         {
             using (HttpResponseMessage response = await client.GetAsync(url, HttpCompletionOption.ResponseHeadersRead, cancellationToken).ConfigureAwait(false))
             {
