@@ -37,8 +37,11 @@ namespace App.Inventory
             ColumnHeader columnHeader = obj.ListView.Columns[sortColumn];
             if (string.Equals(columnHeader.Tag?.ToString(), StringTable.GetString283(), StringComparison.OrdinalIgnoreCase))
             {
-                // DateTime.Parse throws if either cell is not a parseable date.
-                num = dateComparer.Compare(DateTime.Parse(obj.SubItems[sortColumn].Text), DateTime.Parse(listViewItem.SubItems[sortColumn].Text));
+                DateTime date = DateTime.MinValue;
+                DateTime date2 = DateTime.MinValue;
+                // Dates are compared only when both cells parse. Otherwise both fall back to
+                // case-insensitive text, as in the number column.
+                num = ((DateTime.TryParse(obj.SubItems[sortColumn].Text, out date) && DateTime.TryParse(listViewItem.SubItems[sortColumn].Text, out date2)) ? dateComparer.Compare(date, date2) : textComparer.Compare(obj.SubItems[sortColumn].Text, listViewItem.SubItems[sortColumn].Text));
             }
             else if (string.Equals(columnHeader.Tag?.ToString(), StringTable.GetString284(), StringComparison.OrdinalIgnoreCase))
             {

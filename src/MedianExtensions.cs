@@ -28,7 +28,7 @@ namespace App.Inventory
             // sorts to {1, 2, 3, 4}, giving (2 + 3) / 2.0 = 2.5.
             if (sorted.Length % 2 == 0)
             {
-                return (sorted[sorted.Length / 2 - 1] + sorted[sorted.Length / 2]) / 2.0;
+                return ((double)sorted[sorted.Length / 2 - 1] + sorted[sorted.Length / 2]) / 2.0;
             }
 
             // With an odd count, the middle element is returned as is. For example, {9, 1, 5}
@@ -54,7 +54,7 @@ namespace App.Inventory
 
             if (sorted.Length % 2 == 0)
             {
-                return (sorted[sorted.Length / 2 - 1] + sorted[sorted.Length / 2]) / 2.0;
+                return ((double)sorted[sorted.Length / 2 - 1] + sorted[sorted.Length / 2]) / 2.0;
             }
 
             return sorted[sorted.Length / 2];
@@ -75,7 +75,7 @@ namespace App.Inventory
 
             if (sorted.Length % 2 == 0)
             {
-                return (sorted[sorted.Length / 2 - 1] + sorted[sorted.Length / 2]) / 2.0;
+                return ((double)sorted[sorted.Length / 2 - 1] + sorted[sorted.Length / 2]) / 2.0;
             }
 
             return sorted[sorted.Length / 2];
@@ -96,7 +96,7 @@ namespace App.Inventory
 
             if (sorted.Length % 2 == 0)
             {
-                return (sorted[sorted.Length / 2 - 1] + sorted[sorted.Length / 2]) / 2.0;
+                return ((double)sorted[sorted.Length / 2 - 1] + sorted[sorted.Length / 2]) / 2.0;
             }
 
             return sorted[sorted.Length / 2];

@@ -22,7 +22,7 @@ namespace App.Inventory
                 throw new ArgumentNullException(StringTable.GetString326());
             if (!destination.CanWrite)
                 throw new ArgumentException(StringTable.GetString327(), StringTable.GetString326());
-            if (bufferSize < 0)
+            if (bufferSize <= 0)
                 throw new ArgumentOutOfRangeException(StringTable.GetString328());
             byte[] buffer = new byte[bufferSize];
             long totalBytesCopied = 0L;

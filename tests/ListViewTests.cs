@@ -68,13 +68,16 @@ namespace App.Inventory.Tests
             comparer.SortOrder = SortOrder.Ascending;
             listView.Sort();
             Assert.Equal(new[] { "2023-12-31", "2024-01-15", "2024-03-01" }, Column(listView, 0));
+            listView.Items.Add(new ListViewItem(new[] { "", "5", "delta" }));
+            listView.Sort();
+            Assert.Equal(new[] { "", "2023-12-31", "2024-01-15", "2024-03-01" }, Column(listView, 0));
             comparer.SortColumn = 1;
             listView.Sort();
-            Assert.Equal(new[] { "9", "10", "100" }, Column(listView, 1));
+            Assert.Equal(new[] { "5", "9", "10", "100" }, Column(listView, 1));
             comparer.SortColumn = 2;
             comparer.SortOrder = SortOrder.Descending;
             listView.Sort();
-            Assert.Equal(new[] { "gamma", "beta", "Alpha" }, Column(listView, 2));
+            Assert.Equal(new[] { "gamma", "delta", "beta", "Alpha" }, Column(listView, 2));
         }
 
         private class PaintCounter : Control
