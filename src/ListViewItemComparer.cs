@@ -15,13 +15,13 @@ namespace App.Inventory
         private int sortColumn;
         private SortOrder sortOrder;
         private CaseInsensitiveComparer textComparer;
-        private S dateComparer;
+        private DateComparer dateComparer;
         public ListViewItemComparer()
         {
             sortColumn = 0;
             sortOrder = SortOrder.None;
             textComparer = new CaseInsensitiveComparer();
-            dateComparer = new S();
+            dateComparer = new DateComparer();
         }
 
         public int Compare(object x, object y)

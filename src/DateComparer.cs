@@ -6,7 +6,7 @@ namespace App.Inventory
     /// <summary>
     /// Orders dates from the earliest to the latest; ListViewItemComparer uses it for date columns.
     /// </summary>
-    internal class S : IComparer<DateTime>
+    internal class DateComparer : IComparer<DateTime>
     {
         public int Compare(DateTime x, DateTime y)
         {
