@@ -15,7 +15,7 @@ namespace App.Inventory
         {
             // WM_SETREDRAW with wParam 0 stops repainting until ResumeRedraw or SetRedraw
             // re-enables it.
-            SendMessage(control.Handle, 11, 0, 0);
+            SendMessage(control.Handle, WM_SETREDRAW, 0, 0);
         }
         public static void ResumeRedraw(this Control control)
         {
@@ -26,7 +26,7 @@ namespace App.Inventory
         {
             // Drawing is always re-enabled. The refresh flag only decides whether a repaint
             // follows.
-            SendMessage(control.Handle, 11, 1, 0);
+            SendMessage(control.Handle, WM_SETREDRAW, 1, 0);
             if (refresh)
             {
                 control.Refresh();
