@@ -9,20 +9,20 @@ namespace App.Inventory
     /// </summary>
     public class ListViewExporter
     {
-        public static void AutoSizeColumns(ListView x)
+        public static void AutoSizeColumns(ListView listView)
         {
-            x.AutoResizeColumns(ColumnHeaderAutoResizeStyle.ColumnContent);
+            listView.AutoResizeColumns(ColumnHeaderAutoResizeStyle.ColumnContent);
         }
 
         /// <summary>
         /// Clipboard failures are swallowed, so a failed copy leaves the clipboard unchanged
         /// without notice.
         /// </summary>
-        public static void CopyToClipboard(ListView x, int y = -1)
+        public static void CopyToClipboard(ListView listView, int column = -1)
         {
             try
             {
-                Clipboard.SetText(GetText(x, y));
+                Clipboard.SetText(GetText(listView, column));
             }
             catch
             {
@@ -30,15 +30,15 @@ namespace App.Inventory
         }
 
         /// <summary>
-        /// A negative y selects all columns; otherwise only column y. Each cell, including the
-        /// last, is followed by the separator.
+        /// A negative column selects all columns; otherwise only that one. Each cell, including
+        /// the last, is followed by the separator.
         /// </summary>
-        public static string GetText(ListView x, int y = -1)
+        public static string GetText(ListView listView, int column = -1)
         {
-            var stringBuilder  = new System.Text.StringBuilder();
-            foreach (ColumnHeader columnHeader in x.Columns)
+            var stringBuilder = new System.Text.StringBuilder();
+            foreach (ColumnHeader columnHeader in listView.Columns)
             {
-                if (y < 0 || columnHeader.Index == y)
+                if (column < 0 || columnHeader.Index == column)
                 {
                     stringBuilder.Append(columnHeader.Text);
                     stringBuilder.Append(App.Strings.StringTable.GetString22());
@@ -47,21 +47,21 @@ namespace App.Inventory
 
             stringBuilder.AppendLine();
 
-            foreach (ListViewItem listViewItem in x.Items)
+            foreach (ListViewItem listViewItem in listView.Items)
             {
                 // Counts sub-items by position, since sub-item index matches column index.
-                var num = 0;
+                var index = 0;
                 foreach (ListViewItem.ListViewSubItem listViewSubItem in listViewItem.SubItems)
                 {
-                    if (y >= 0 && num != y)
+                    if (column >= 0 && index != column)
                     {
-                        num++;
+                        index++;
                         continue;
                     }
 
                     stringBuilder.Append(listViewSubItem.Text);
                     stringBuilder.Append(App.Strings.StringTable.GetString22());
-                    num++;
+                    index++;
                 }
 
                 stringBuilder.AppendLine();
@@ -73,9 +73,9 @@ namespace App.Inventory
         /// <summary>
         /// Always writes all columns, overwriting any existing file.
         /// </summary>
-        public static void SaveToFile(ListView x, string y)
+        public static void SaveToFile(ListView listView, string fileName)
         {
-            File.WriteAllText(y, GetText(x, -1));
+            File.WriteAllText(fileName, GetText(listView, -1));
         }
     }
 }
