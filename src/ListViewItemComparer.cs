@@ -26,42 +26,42 @@ namespace App.Inventory
 
         public int Compare(object x, object y)
         {
-            int num;
-            ListViewItem obj = (ListViewItem)x;
-            ListViewItem listViewItem = (ListViewItem)y;
-            if (listViewItem.SubItems.Count != obj.SubItems.Count)
+            int comparison;
+            ListViewItem firstItem = (ListViewItem)x;
+            ListViewItem secondItem = (ListViewItem)y;
+            if (secondItem.SubItems.Count != firstItem.SubItems.Count)
             {
                 // Rows with different sub-item counts are treated as equal.
                 return 0;
             }
-            ColumnHeader columnHeader = obj.ListView.Columns[sortColumn];
+            ColumnHeader columnHeader = firstItem.ListView.Columns[sortColumn];
             if (string.Equals(columnHeader.Tag?.ToString(), StringTable.GetString283(), StringComparison.OrdinalIgnoreCase))
             {
-                DateTime date = DateTime.MinValue;
-                DateTime date2 = DateTime.MinValue;
+                DateTime firstDate = DateTime.MinValue;
+                DateTime secondDate = DateTime.MinValue;
                 // Dates are compared only when both cells parse. Otherwise both fall back to
                 // case-insensitive text, as in the number column.
-                num = ((DateTime.TryParse(obj.SubItems[sortColumn].Text, out date) && DateTime.TryParse(listViewItem.SubItems[sortColumn].Text, out date2)) ? dateComparer.Compare(date, date2) : textComparer.Compare(obj.SubItems[sortColumn].Text, listViewItem.SubItems[sortColumn].Text));
+                comparison = ((DateTime.TryParse(firstItem.SubItems[sortColumn].Text, out firstDate) && DateTime.TryParse(secondItem.SubItems[sortColumn].Text, out secondDate)) ? dateComparer.Compare(firstDate, secondDate) : textComparer.Compare(firstItem.SubItems[sortColumn].Text, secondItem.SubItems[sortColumn].Text));
             }
             else if (string.Equals(columnHeader.Tag?.ToString(), StringTable.GetString284(), StringComparison.OrdinalIgnoreCase))
             {
-                double result = 0.0;
-                double result2 = 0.0;
+                double firstNumber = 0.0;
+                double secondNumber = 0.0;
                 // Numbers are compared only when both cells parse. Otherwise both fall back to
                 // case-insensitive text.
-                num = ((double.TryParse(obj.SubItems[sortColumn].Text, out result) && double.TryParse(listViewItem.SubItems[sortColumn].Text, out result2)) ? result.CompareTo(result2) : textComparer.Compare(obj.SubItems[sortColumn].Text, listViewItem.SubItems[sortColumn].Text));
+                comparison = ((double.TryParse(firstItem.SubItems[sortColumn].Text, out firstNumber) && double.TryParse(secondItem.SubItems[sortColumn].Text, out secondNumber)) ? firstNumber.CompareTo(secondNumber) : textComparer.Compare(firstItem.SubItems[sortColumn].Text, secondItem.SubItems[sortColumn].Text));
             }
             else
             {
-                num = textComparer.Compare(obj.SubItems[sortColumn].Text, listViewItem.SubItems[sortColumn].Text);
+                comparison = textComparer.Compare(firstItem.SubItems[sortColumn].Text, secondItem.SubItems[sortColumn].Text);
             }
             if (sortOrder == SortOrder.Ascending)
             {
-                return num;
+                return comparison;
             }
             if (sortOrder == SortOrder.Descending)
             {
-                return -num;
+                return -comparison;
             }
             // With SortOrder.None every pair is equal.
             return 0;
