@@ -266,7 +266,7 @@ namespace App.Inventory
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
             // Any failure, including a non-success status or bad JSON, yields null, so callers
@@ -313,11 +313,11 @@ namespace App.Inventory
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
             // Returned on any failure, including malformed Base64.
-            return (List<string>)null;
+            return null;
         }
 
         /// <summary>
@@ -386,7 +386,7 @@ namespace App.Inventory
                     return ret;
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
             // Any exception, including an I/O error on fname, gives false.
@@ -423,10 +423,10 @@ namespace App.Inventory
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
-            return (AppVersion)null;
+            return null;
         }
 
         public string GetContent(string url)
@@ -455,7 +455,7 @@ namespace App.Inventory
                     }
                 }
             }
-            catch (Exception ex)
+            catch (Exception)
             {
             }
             ret = null;
