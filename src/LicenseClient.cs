@@ -193,47 +193,43 @@ namespace App.Inventory
         /// built; callers then throw a NullReferenceException inside their own try blocks and
         /// return null.
         /// </summary>
-        private HttpClient CreateHttpClient(string z)
+        private HttpClient CreateHttpClient(string url)
         {
             try
             {
-                HttpClientHandler z2 = new HttpClientHandler();
-                z2.AllowAutoRedirect = true;
-                z2.UseCookies = true;
-                Uri z3 = new Uri(z);
-                return new HttpClient((HttpMessageHandler)z2)
+                HttpClientHandler handler = new HttpClientHandler();
+                handler.AllowAutoRedirect = true;
+                handler.UseCookies = true;
+                return new HttpClient(handler)
                 {
-                    BaseAddress = z3,
+                    BaseAddress = new Uri(url),
                     Timeout = new TimeSpan(0, 0, 10, 0),
                     MaxResponseContentBufferSize = 64000L,
                     DefaultRequestHeaders = {
-            ExpectContinue = new bool?(true),
-            Connection = {
-              StringTable.GetString298()
-            },
-            Accept = {
-              new MediaTypeWithQualityHeaderValue(StringTable.GetString299()),
-              new MediaTypeWithQualityHeaderValue(StringTable.GetString309()),
-              new MediaTypeWithQualityHeaderValue(StringTable.GetString300()),
-              new MediaTypeWithQualityHeaderValue(StringTable.GetString301()),
-              new MediaTypeWithQualityHeaderValue(StringTable.GetString302()),
-              new MediaTypeWithQualityHeaderValue(StringTable.GetString303())
-            },
-                    AcceptLanguage = {
-              new StringWithQualityHeaderValue(StringTable.GetString306()),
-              new StringWithQualityHeaderValue(StringTable.GetString307()),
-              new StringWithQualityHeaderValue(StringTable.GetString308())
-            }
-                  }
+                        ExpectContinue = true,
+                        Connection = {
+                            StringTable.GetString298()
+                        },
+                        Accept = {
+                            new MediaTypeWithQualityHeaderValue(StringTable.GetString299()),
+                            new MediaTypeWithQualityHeaderValue(StringTable.GetString309()),
+                            new MediaTypeWithQualityHeaderValue(StringTable.GetString300()),
+                            new MediaTypeWithQualityHeaderValue(StringTable.GetString301()),
+                            new MediaTypeWithQualityHeaderValue(StringTable.GetString302()),
+                            new MediaTypeWithQualityHeaderValue(StringTable.GetString303())
+                        },
+                        AcceptLanguage = {
+                            new StringWithQualityHeaderValue(StringTable.GetString306()),
+                            new StringWithQualityHeaderValue(StringTable.GetString307()),
+                            new StringWithQualityHeaderValue(StringTable.GetString308())
+                        }
+                    }
                 };
             }
-            catch (HttpRequestException ex)
+            catch (Exception)
             {
             }
-            catch (Exception ex)
-            {
-            }
-            return (HttpClient)null;
+            return null;
         }
 
         /// <summary>
