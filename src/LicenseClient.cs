@@ -346,25 +346,24 @@ namespace App.Inventory
         /// <summary>
         /// This method downloads an admixture calculator from the server.
         /// </summary>
-        /// <param name="file">The url of the file to download.</param>
-        /// <param name="fname">The name with extension to name the downloaded file.</param>
-        /// <param name="rpt">The delegate to report percentage as the file is being downloaded.</param>
+        /// <param name="url">The url of the file to download.</param>
+        /// <param name="fileName">The name with extension to name the downloaded file.</param>
+        /// <param name="progressHandler">The delegate to report percentage as the file is being downloaded.</param>
         /// <returns>True if the file is successfully downloaded, ohterwise it returns false.</returns>
-        public bool DownloadFile(string file, string fname, LicenseClient.ProgressHandler rpt)
+        public bool DownloadFile(string url, string fileName, LicenseClient.ProgressHandler progressHandler)
         {
-            return Task.Run<bool>(() => this.DownloadFileAsync(file, fname, rpt)).Result;
+            return Task.Run<bool>(() => this.DownloadFileAsync(url, fileName, progressHandler)).Result;
         }
 
         /// <summary>
         /// This method downloads an admixture calculator from the server.
         /// </summary>
-        /// <param name="file">The url of the file to download.</param>
-        /// <param name="fname">The name with extension to name the downloaded file.</param>
-        /// <param name="rpt">The delegate to report percentage as the file is being downloaded.</param>
+        /// <param name="url">The url of the file to download.</param>
+        /// <param name="fileName">The name with extension to name the downloaded file.</param>
+        /// <param name="progressHandler">The delegate to report percentage as the file is being downloaded.</param>
         /// <returns>True if the file is successfully downloaded, ohterwise it returns false.</returns>
-        public async Task<bool> DownloadFileAsync(string file, string fname, LicenseClient.ProgressHandler rpt)
+        public async Task<bool> DownloadFileAsync(string url, string fileName, LicenseClient.ProgressHandler progressHandler)
         {
-            bool ret;
             try
             {
                 using (HttpClient httpClient = new HttpClient())
@@ -373,21 +372,19 @@ namespace App.Inventory
                     // CreateHttpClient.
                     httpClient.Timeout = TimeSpan.FromMinutes(5.0);
                     LicenseClient.DelegateProgress progress = new LicenseClient.DelegateProgress();
-                    progress.Callback = rpt;
+                    progress.Callback = progressHandler;
                     // FileMode.Create truncates an existing file, so a failed download leaves a
-                    // partial or empty file behind at fname.
-                    using (FileStream destination = new FileStream(fname, FileMode.Create, FileAccess.Write, FileShare.None))
-                        await FileDownloader.DownloadAsync(httpClient, file, (Stream)destination, (IProgress<float>)progress, new CancellationToken());
-                    ret = true;
-                    return ret;
+                    // partial or empty file behind at fileName.
+                    using (FileStream destination = new FileStream(fileName, FileMode.Create, FileAccess.Write, FileShare.None))
+                        await FileDownloader.DownloadAsync(httpClient, url, destination, progress, new CancellationToken());
+                    return true;
                 }
             }
             catch (Exception)
             {
             }
-            // Any exception, including an I/O error on fname, gives false.
-            ret = false;
-            return ret;
+            // Any exception, including an I/O error on fileName, gives false.
+            return false;
         }
 
         /// <summary>
@@ -436,7 +433,6 @@ namespace App.Inventory
         /// <returns>The web file if found, otherwise it returns null.</returns>
         public async Task<string> GetContentAsync(string url)
         {
-            string ret;
             try
             {
                 using (HttpClient httpClient = this.CreateHttpClient(url))
@@ -446,16 +442,14 @@ namespace App.Inventory
                         response.EnsureSuccessStatusCode();
                         // A body over the 64,000-byte buffer limit causes an exception here, and
                         // the method returns null.
-                        ret = response.Content.ReadAsStringAsync().Result;
-                        return ret;
+                        return response.Content.ReadAsStringAsync().Result;
                     }
                 }
             }
             catch (Exception)
             {
             }
-            ret = null;
-            return ret;
+            return null;
         }
 
         #endregion
