@@ -458,13 +458,12 @@ namespace App.Inventory
 
         public LicenseClient.ProgressHandler ProgressCallback { get; set; }
 
-        public void CopyStream(Stream x, Stream y)
+        public void CopyStream(Stream source, Stream destination)
         {
             byte[] buffer = new byte[8192];
             int len;
-            // num counts the total bytes copied, but it is not used anywhere.
-            for (int num = 0; (len = x.Read(buffer, 0, buffer.Length)) > 0; num += len)
-                y.Write(buffer, 0, len);
+            while ((len = source.Read(buffer, 0, buffer.Length)) > 0)
+                destination.Write(buffer, 0, len);
         }
 
         /// <summary>
